@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
@@ -27,6 +28,24 @@ namespace Dalreto
         public Point Point;
         private int level;
         private Random r;
+
+        public Block(BlockTypes blockType, Device display, int level)
+        {
+            this.BlockType = blockType;
+            this.display = display;
+            this.level = level;
+            this.texture = TextureLoader.FromFile(display,
+                Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "blocks"), blockType + ".png"),
+                this.Width, this.Height, 1, Usage.None, Format.A8R8G8B8, Pool.Managed, Filter.Point, Filter.Point, 0);
+            this.Bounds = new Rectangle(0, 0, this.Width, this.Height);
+            this.Speed = 2;
+        }
+
+        // AddBlock's 1 to 3 are the blocks of two to four columns
+        public Block(int num, Device display, int level)
+            : this((BlockTypes)num, display, level)
+        {
+        }
 		
 
         public int Position

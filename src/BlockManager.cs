@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using System.IO;
 
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
@@ -26,6 +27,34 @@ namespace Dalreto
         public int Level;
 
         public bool Running;
+
+        public BlockManager(Microsoft.DirectX.Direct3D.Device display, Size screenSize, Size actualScreenSize, int level)
+        {
+            this.display = display;
+            this.screenSize = screenSize;
+            this.ActualScreenSize = actualScreenSize;
+            this.Level = level;
+            this.rand = new System.Random();
+
+            this.numColumns = screenSize.Width / 50;
+            this.numRows = screenSize.Height / 50;
+            this.columns = new ArrayList();
+            this.ground = new ArrayList();
+            for (int i = 0; i < this.numColumns; i++)
+            {
+                this.columns.Add(new ArrayList());
+                this.ground.Add(new GroundColumn());
+            }
+
+            // Three blocks of four columns keep at most 24 of the 29 places
+            // that a block of four may take, so AddBlock always finds one
+            this.numLastDropped = 3;
+
+            // The goal line, across the window
+            this.topLine = TextureLoader.FromFile(display,
+                Path.Combine(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "blocks"), "topLine.png"),
+                actualScreenSize.Width, 4, 1, Usage.None, Format.A8R8G8B8, Pool.Managed, Filter.Point, Filter.Point, 0);
+        }
         
 		
 		public void AddBlocks()

@@ -18,6 +18,10 @@ namespace Dalreto
         private Vector3 Center;
         private Vector3 BackgroundVector;
 
+        public Credits(Microsoft.DirectX.Direct3D.Device device)
+        {
+            this.device = device;
+        }
 
 		
 		public void Initialize () 

@@ -76,6 +76,23 @@ namespace Dalreto
 		private Block onFallingBlock;
 		#endregion
 
+		#region Constructor
+		public Dude(Microsoft.DirectX.Direct3D.Device device,
+			BlockManager blockManager,SFXManager sfx)
+		{
+			this.device=device;
+			this.blockManager=blockManager;
+			this.sfx=sfx;
+			//The size of a frame
+			Width=Height=50;
+			animationManager=new AnimationManager(device);
+			Bounds.Size=new Size(Width,Height);
+			Above.Size=Below.Size=new Size(Width/2,Height);
+			//Shift starts up
+			shiftUp=true;
+		}
+		#endregion
+
 		#region Property Functions
 		//Boom.
 		public int Lives

@@ -143,6 +143,19 @@ namespace Dalreto
 		#endregion
 
 		#region Init
+		public Game(Microsoft.DirectX.Direct3D.Device device)
+		{
+			this.device=device;
+			//The world, and the window onto it
+			screenSize=new Size(1600,1200);
+			actualScreenSize=new Size(800,600);
+			musicpath=Path.Combine(AppDomain.CurrentDomain.BaseDirectory,"music");
+			sfx=new SFXManager();
+			updateTimer=new HiPerfTimer(15);
+			Reset();
+			Level=1;
+		}
+
 		public void Initialize()
 		{
 			LoadTexture();
@@ -366,6 +379,15 @@ namespace Dalreto
 			if(music!=null)
 				music.Stop();
 		}
+		//A fresh level: new blocks and a new dude
+		public void Reset()
+		{
+			blockManager=new BlockManager(device,screenSize,
+				actualScreenSize,level);
+			dude=new Dude(device,blockManager,sfx);
+			Win=false;
+			startAnimIndex=0;
+		}
 		//Is the game running?
 		public bool Running()
 		{
@@ -384,8 +406,8 @@ namespace Dalreto
 
 		private void LoadTexture()
 		{
-			string path=AppDomain.CurrentDomain.BaseDirectory+
-				"backgrounds\\"+level+".png";
+			string path=Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+				"backgrounds"),level+".png");
 			if(!File.Exists(path))
 			{
 				MessageBox.Show("File "+path

@@ -31,6 +31,22 @@ namespace Dalreto
 		private TimeSpan inputWait;
 		private int lastLevel = 0;
 
+		public Form1()
+		{
+			InitializeComponent();
+
+			// Mono would scale the designer's size to its own font: keep 800x600
+			this.AutoScaleMode = AutoScaleMode.None;
+
+			screenSize = new _Drawing.Size(800, 600);
+
+			// Wait after a screen switch, so that the key that switched acts only once
+			inputWait = TimeSpan.FromMilliseconds(500);
+
+			// Direct3D paints the whole form
+			this.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.Opaque, true);
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing )

@@ -14,7 +14,7 @@ namespace Dalreto
 		{
 
 			sfx = new Hashtable();
-			string[] files = Directory.GetFiles(Application.StartupPath + "\\sfx", "*.wav");
+			string[] files = Directory.GetFiles(Path.Combine(Application.StartupPath, "sfx"), "*.wav");
 
 			foreach (string f in files)
 			{
