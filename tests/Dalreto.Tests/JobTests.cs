@@ -11,6 +11,18 @@ namespace Dalreto.Tests
 	// One test for each job of the game, through Form1 and its screens
 	public class JobTests
 	{
+		// Held, the first key walks the dude right; the second lifts him off the ground
+		static void WalkAndJump(Play play, Keys walk, Keys jump)
+		{
+			Dude dude = play.Dude;
+			int x = dude.Position.X;
+			play.Press(walk, 10);
+			Assert.True(dude.Position.X > x);
+			play.Press(jump);
+			play.Frames(5);
+			Assert.True(dude.Position.Y < 1150);
+		}
+
 		[Fact]
 		public void Start_builds_the_screens_shows_the_menu_and_logs_the_steps()
 		{
@@ -109,15 +121,7 @@ namespace Dalreto.Tests
 					}
 				Assert.NotEqual(0, falling);
 
-				int x = dude.Position.X;
-				Call(play.Form, "OnKeyDown", new KeyEventArgs(Keys.Right));
-				play.Frames(10);
-				Call(play.Form, "OnKeyUp", new KeyEventArgs(Keys.Right));
-				Assert.True(dude.Position.X > x);
-
-				play.Press(Keys.Space);
-				play.Frames(5);
-				Assert.True(dude.Position.Y < 1150);
+				WalkAndJump(play, Keys.Right, Keys.Space);
 				Assert.Equal(AnimationManager.MovementStyles.Jumping,
 					((AnimationManager)Get(dude, "animationManager")).MovementStyle);
 
@@ -182,28 +186,32 @@ namespace Dalreto.Tests
 			}
 		}
 
+		// In level one: restart, win, back to the menu and close the game, each on its key
+		static void RestartWinLeaveAndClose(Play play, Keys restart, Keys win, Keys escape)
+		{
+			Dude dude = play.Dude;
+			play.Press(restart);
+			Assert.NotSame(dude, play.Dude);
+			Assert.Equal(1, play.Game.Level);
+			Assert.True(play.Game.Running());
+
+			play.Wait();
+			play.Press(win);
+			Assert.Equal(2, play.Game.Level);
+
+			play.Wait();
+			play.Press(escape);
+			Assert.Same(play.Menu, play.Screen);
+			play.Wait();
+			play.Press(escape);
+			Assert.True(play.Form.IsDisposed);
+		}
+
 		[Fact]
 		public void Backspace_restarts_PageDown_wins_Escape_leaves_and_closes()
 		{
 			using (Play play = NewGame())
-			{
-				Dude dude = play.Dude;
-				play.Press(Keys.Back);
-				Assert.NotSame(dude, play.Dude);
-				Assert.Equal(1, play.Game.Level);
-				Assert.True(play.Game.Running());
-
-				play.Wait();
-				play.Press(Keys.Next);
-				Assert.Equal(2, play.Game.Level);
-
-				play.Wait();
-				play.Press(Keys.Escape);
-				Assert.Same(play.Menu, play.Screen);
-				play.Wait();
-				play.Press(Keys.Escape);
-				Assert.True(play.Form.IsDisposed);
-			}
+				RestartWinLeaveAndClose(play, Keys.Back, Keys.Next, Keys.Escape);
 
 			using (Play play = NewGame())
 			{
@@ -228,27 +236,8 @@ namespace Dalreto.Tests
 				Assert.Equal(1, play.Game.Level);
 
 				play.Frames(60);
-				Dude dude = play.Dude;
-				int x = dude.Position.X;
-				Call(play.Form, "OnKeyDown", new KeyEventArgs(Keys.D));
-				play.Frames(10);
-				Call(play.Form, "OnKeyUp", new KeyEventArgs(Keys.D));
-				Assert.True(dude.Position.X > x);
-				play.Press(Keys.D1);
-				play.Frames(5);
-				Assert.True(dude.Position.Y < 1150);
-
-				play.Press(Keys.D4);
-				Assert.Equal(2, play.Game.Level);
-				play.Wait();
-				play.Press(Keys.D5);
-				Assert.NotSame(dude, play.Dude);
-				play.Wait();
-				play.Press(Keys.D9);
-				Assert.Same(play.Menu, play.Screen);
-				play.Wait();
-				play.Press(Keys.D9);
-				Assert.True(play.Form.IsDisposed);
+				WalkAndJump(play, Keys.D, Keys.D1);
+				RestartWinLeaveAndClose(play, Keys.D5, Keys.D4, Keys.D9);
 			}
 		}
 

@@ -50,11 +50,11 @@ namespace Dalreto.Tests
 				Call(Form, "OnPaint", (object)null);
 		}
 
-		// Held in the window for one frame
-		public void Press(Keys key)
+		// Held in the window for some frames
+		public void Press(Keys key, int frames = 1)
 		{
 			Call(Form, "OnKeyDown", new KeyEventArgs(key));
-			Frames(1);
+			Frames(frames);
 			Call(Form, "OnKeyUp", new KeyEventArgs(key));
 		}
 
