@@ -52,7 +52,7 @@ namespace Dalreto
 
             // The goal line, across the window
             this.topLine = TextureLoader.FromFile(display,
-                Path.Combine(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "blocks"), "topLine.png"),
+                Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "blocks"), "topLine.png"),
                 actualScreenSize.Width, 4, 1, Usage.None, Format.A8R8G8B8, Pool.Managed, Filter.Point, Filter.Point, 0);
         }
         

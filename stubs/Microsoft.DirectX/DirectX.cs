@@ -37,7 +37,7 @@ namespace Microsoft.DirectX
 	// (x*M11 + y*M21 + M41, x*M12 + y*M22 + M42).
 	public struct Matrix
 	{
-		public float M11, M12, M21, M22, M41, M42;
+		private float M11, M12, M21, M22, M41, M42;
 
 		private Matrix(System.Drawing.Drawing2D.Matrix m)
 		{

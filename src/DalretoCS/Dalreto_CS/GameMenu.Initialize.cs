@@ -3,7 +3,7 @@ namespace Dalreto
 	using System.IO;
 	using Microsoft.DirectX;
 	using Microsoft.DirectX.Direct3D;
-	using _Drawing = System.Drawing; 
+	using _Drawing = System.Drawing;
 
 	public partial class GameMenu
 	{
