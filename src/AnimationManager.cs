@@ -53,6 +53,7 @@ namespace Dalreto
                 {
                     Index = 0;
                     timeStamp = 0;
+                    reverse = false;
                 }
 
                 if (value == MovementStyles.Walking && movementStyle == MovementStyles.Standing)

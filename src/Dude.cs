@@ -297,8 +297,8 @@ namespace Dalreto
 			{
 				YOffset=-5;
 				jumpDistance=150;
+				animationManager.MovementStyle=AnimationManager.MovementStyles.Jumping;
 			}
-			animationManager.MovementStyle=AnimationManager.MovementStyles.Jumping;
 			jumpsLeft--;
 
 			sfx.StopSFX("synhover");
@@ -505,7 +505,7 @@ namespace Dalreto
 
 			//Check for non falling boxes around
 			Block tempBlock;
-			if(position.X < XOffset)
+			if(position.X+XOffset < 0)
 				around[1]=0;
 			else if(blockManager.GetBlockAt(position.X+Math.Max(5,XOffset),
 				position.Y+15) != null)
@@ -770,7 +770,8 @@ namespace Dalreto
 							}
 							else
 							{
-								XAdder+=dashDistanceX;
+								XAdder+=dashDistanceX*(animationManager.Direction==
+									AnimationManager.Directions.Right?1:-1);
 								dashDistanceX=0;
 							}
 							if(around[0] != -1 &&
@@ -802,7 +803,7 @@ namespace Dalreto
 							}
 							else
 							{
-								YAdder+=dashDistanceY;
+								YAdder+=dashDistanceY*(arrowStates[2]?-1:1);
 								dashDistanceY=0;
 							}
 						}
@@ -824,7 +825,7 @@ namespace Dalreto
 								XAdder=-1*dashSpeed;
 							else
 								XAdder=dashSpeed;
-							slideDistance-=Speed;
+							slideDistance-=dashSpeed;
 						}
 						else
 						{
@@ -835,8 +836,11 @@ namespace Dalreto
 					}
 					else if(slideDistance<=0 && animationManager.MovementStyle==
 						AnimationManager.MovementStyles.Sliding)
+					{
 						animationManager.MovementStyle=
 							AnimationManager.MovementStyles.Standing;
+						XAdder=XOffset=0;
+					}
 
 					// prevent the dude from moving forward while collided with a block
 					if((around[1] != -1 && XAdder < 0) ||

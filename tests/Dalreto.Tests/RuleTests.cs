@@ -107,6 +107,11 @@ namespace Dalreto.Tests
 				for (int i = 0; i < 20; i++)
 					dude.DoMove();
 				Assert.Equal(448, dude.Position.X);
+
+				dude.LeftDown();
+				for (int i = 0; i < 70; i++)
+					dude.DoMove();
+				Assert.Equal(0, dude.Position.X);
 			}
 		}
 
@@ -149,6 +154,9 @@ namespace Dalreto.Tests
 				Assert.Equal(AnimationManager.MovementStyles.Sliding, animation.MovementStyle);
 				dude.DoMove();
 				Assert.Equal(75, dude.Position.X);
+				for (int i = 0; i < 10; i++)
+					dude.DoMove();
+				Assert.Equal(25, dude.Position.X);
 				dude.ShiftUp();
 
 				for (int landing = 0; landing < 2; landing++)
@@ -158,8 +166,15 @@ namespace Dalreto.Tests
 					dude.ShiftDown();
 					Assert.Equal(AnimationManager.MovementStyles.Dashing, animation.MovementStyle);
 					dude.ShiftUp();
-					for (int i = 0; i < 50 && animation.MovementStyle == AnimationManager.MovementStyles.Dashing; i++)
+					dude.arrowStates[2] = true;
+					for (int i = 0, y = dude.Position.Y; i < 50 && animation.MovementStyle == AnimationManager.MovementStyles.Dashing; i++)
+					{
 						dude.DoMove();
+						Assert.True(dude.Position.Y <= y || animation.MovementStyle != AnimationManager.MovementStyles.Dashing);
+						y = dude.Position.Y;
+					}
+					dude.arrowStates[2] = false;
+					Assert.Equal(650, dude.Position.X);
 					dude.ShiftDown();
 					Assert.Equal(AnimationManager.MovementStyles.Falling, animation.MovementStyle);
 					dude.ShiftUp();
@@ -177,6 +192,9 @@ namespace Dalreto.Tests
 					dude.ShiftDown();
 					Assert.Equal(wallRunLeft, Get(dude, "wallRunDistance"));
 					dude.ShiftUp();
+					dude.SpaceDown();
+					Assert.Equal(AnimationManager.MovementStyles.Dashing, animation.MovementStyle);
+					dude.SpaceUp();
 
 					for (int i = 0; i < 200 && (bool)Get(dude, "inAir"); i++)
 						dude.DoMove();
@@ -210,6 +228,17 @@ namespace Dalreto.Tests
 						back |= turned;
 				}
 				Assert.True(turned && back);
+
+				for (int i = 0; i < 8 && !(bool)Get(animation, "reverse"); i++)
+				{
+					Thread.Sleep(40);
+					animation.MoveAnimation();
+				}
+				animation.MovementStyle = AnimationManager.MovementStyles.Jumping;
+				animation.MoveAnimation();
+				Thread.Sleep(120);
+				animation.MoveAnimation();
+				Assert.True((int)Get(animation, "Index") > 1);
 
 				animation.MovementStyle = AnimationManager.MovementStyles.Falling;
 				Assert.Same(((Texture[])Get(animation, "TexJumps"))[5], animation.GetTexture());
