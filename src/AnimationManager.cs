@@ -209,9 +209,9 @@ namespace Dalreto
             {
                 double tmpMills = 1000d / this.capeFPS;
 
-                int fps = System.Convert.ToInt32( tmpMills );
+                int millsPerFrame = System.Convert.ToInt32( tmpMills );
 
-                int mills = System.Convert.ToInt32((tmp / 10000) / fps);
+                int mills = System.Convert.ToInt32((tmp / 10000) / millsPerFrame);
                 if (mills > 0)
                 {
                     this.capeIndex += mills;

@@ -580,13 +580,13 @@ namespace Dalreto
 		private void ApplyTransform()
 		{
 			int yp=position.Y;
-			int threeq=blockManager.ActualScreenSize.Height/3;
+			int third=blockManager.ActualScreenSize.Height/3;
 			int xp=position.X;
 			int half=blockManager.ActualScreenSize.Width/2;
-			if(yp<blockManager.ActualScreenSize.Height-threeq)
+			if(yp<blockManager.ActualScreenSize.Height-third)
 				Transform.Y=0;
-			else if(yp<blockManager.screenSize.Height-threeq)
-				Transform.Y=-1*(yp-(blockManager.ActualScreenSize.Height-threeq));
+			else if(yp<blockManager.screenSize.Height-third)
+				Transform.Y=-1*(yp-(blockManager.ActualScreenSize.Height-third));
 			else
 				Transform.Y=-600;
 			if(xp<half)

@@ -282,12 +282,12 @@ namespace Dalreto
 			}
 
 			//Button 1 output (Space)
-			byte[] butt=joy.GetButtons();
-			if(butt[0]==128 || butt[2]==128)
+			byte[] buttons=joy.GetButtons();
+			if(buttons[0]==128 || buttons[2]==128)
 				dude.ShiftDown();
 			else if(!dude.shiftUp)
 				dude.ShiftUp();
-			if(butt[1]==128)
+			if(buttons[1]==128)
 				dude.SpaceDown();
 			else
 				dude.SpaceUp();
