@@ -668,8 +668,7 @@ namespace Dalreto
 					if(around[3] != -1)
 					{
 						// standing on something
-						DateTime temp=System.DateTime.Now;
-						if(temp.Ticks-justJumped>100000)
+						if(System.DateTime.Now.Ticks-justJumped>100000)
 						{
 							inAir=false;
 							ResetMovement();

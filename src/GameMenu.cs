@@ -99,7 +99,7 @@ namespace Dalreto
 					selectedIndex++;
 
 					if(selectedIndex >= textures.Length)
-						selectedIndex = (1);
+						selectedIndex = 1;
 
 					vectors[0] = vectors[selectedIndex];
 					break;

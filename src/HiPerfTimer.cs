@@ -59,7 +59,7 @@ namespace Dalreto
 		{
 			get
 			{
-				return (double)(stopTime - startTime) / (double) freq;
+				return (double)(stopTime - startTime) / freq;
 			}
 		}
 	}
